@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace Cysaren.Shell.Tests
+{
+    // Makes empty folders for the tests and pumps the message loop.
+    internal static class TestFolder
+    {
+        public static string Create()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cysaren-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // Pumps the message loop until the condition holds or the time runs out.
+        public static bool PumpUntil(Func<bool> p_Condition, int p_Milliseconds = 5000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(p_Milliseconds);
+            while (!p_Condition())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
+        }
+    }
+}
