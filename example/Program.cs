@@ -9,6 +9,8 @@ namespace Cysaren.Shell.Example
     {
         private readonly PathEdit m_PathEdit = new PathEdit();
         private readonly Label m_ValidLabel = new Label();
+        private readonly ShellChangeNotifier m_Notifier = new ShellChangeNotifier();
+        private readonly ListBox m_Changes = new ListBox();
 
         public ExampleForm()
         {
@@ -23,12 +25,21 @@ namespace Cysaren.Shell.Example
             Controls.Add(m_PathEdit);
             Controls.Add(m_ValidLabel);
 
+            m_Changes.SetBounds(8, 440, 870, 160);
+            Controls.Add(m_Changes);
+            m_Notifier.Change += (s, e) => m_Changes.Items.Insert(0, e.Event + " " + e.Path1 + " " + e.Path2);
+
             m_PathEdit.Path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
         }
 
         private void ShowFolder()
         {
             m_ValidLabel.Text = m_PathEdit.IsValidPath ? "valid folder" : "no folder";
+            if (!m_PathEdit.IsValidPath)
+                return;
+            m_Notifier.Directories.Clear();
+            m_Notifier.Directories.Add(m_PathEdit.Path);
+            m_Notifier.Enabled = true;
         }
 
         [STAThread]

@@ -14,6 +14,16 @@ namespace Cysaren.Shell.Tests
             return dir;
         }
 
+        [System.Runtime.InteropServices.DllImport("libc", SetLastError = true)]
+        private static extern int rename(string p_Old, string p_New);
+
+        // Renames as a file manager does (Mono's File.Move links the new name and unlinks the old one).
+        public static void Rename(string p_Old, string p_New)
+        {
+            if (rename(p_Old, p_New) != 0)
+                throw new IOException("rename failed");
+        }
+
         // Pumps the message loop until the condition holds or the time runs out.
         public static bool PumpUntil(Func<bool> p_Condition, int p_Milliseconds = 5000)
         {
