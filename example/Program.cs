@@ -11,6 +11,7 @@ namespace Cysaren.Shell.Example
         private readonly Label m_ValidLabel = new Label();
         private readonly ShellChangeNotifier m_Notifier = new ShellChangeNotifier();
         private readonly ListBox m_Changes = new ListBox();
+        private readonly ShellSystemList m_SystemList = new ShellSystemList();
 
         public ExampleForm()
         {
@@ -25,6 +26,9 @@ namespace Cysaren.Shell.Example
             Controls.Add(m_PathEdit);
             Controls.Add(m_ValidLabel);
 
+            m_SystemList.SetBounds(8, 40, 280, 390);
+            Controls.Add(m_SystemList);
+
             m_Changes.SetBounds(8, 440, 870, 160);
             Controls.Add(m_Changes);
             m_Notifier.Change += (s, e) => m_Changes.Items.Insert(0, e.Event + " " + e.Path1 + " " + e.Path2);
@@ -37,6 +41,7 @@ namespace Cysaren.Shell.Example
             m_ValidLabel.Text = m_PathEdit.IsValidPath ? "valid folder" : "no folder";
             if (!m_PathEdit.IsValidPath)
                 return;
+            m_SystemList.Folder = m_PathEdit.Path;
             m_Notifier.Directories.Clear();
             m_Notifier.Directories.Add(m_PathEdit.Path);
             m_Notifier.Enabled = true;
