@@ -12,6 +12,8 @@ namespace Cysaren.Shell.Example
         private readonly ShellChangeNotifier m_Notifier = new ShellChangeNotifier();
         private readonly ListBox m_Changes = new ListBox();
         private readonly ShellSystemList m_SystemList = new ShellSystemList();
+        private readonly ShellControlConnector m_Connector = new ShellControlConnector();
+        private readonly ShellTreeView m_Tree = new ShellTreeView();
 
         public ExampleForm()
         {
@@ -29,6 +31,12 @@ namespace Cysaren.Shell.Example
             m_SystemList.SetBounds(8, 40, 280, 390);
             Controls.Add(m_SystemList);
 
+            m_Tree.SetBounds(296, 40, 280, 390);
+            m_Tree.ShellControlConnector = m_Connector;
+            m_Tree.CheckBoxes = true;
+            m_Tree.AutomaticRefresh = true;
+            Controls.Add(m_Tree);
+
             m_Changes.SetBounds(8, 440, 870, 160);
             Controls.Add(m_Changes);
             m_Notifier.Change += (s, e) => m_Changes.Items.Insert(0, e.Event + " " + e.Path1 + " " + e.Path2);
@@ -42,6 +50,12 @@ namespace Cysaren.Shell.Example
             if (!m_PathEdit.IsValidPath)
                 return;
             m_SystemList.Folder = m_PathEdit.Path;
+            var root = new ShellTreeNode(new ItemIdList(m_PathEdit.Path), m_PathEdit.Path, null, true);
+            m_Tree.Nodes.Clear();
+            m_Tree.Nodes.Add(root);
+            root.Refresh(false);
+            root.Expand();
+            m_Tree.AutomaticRefresh = true;
             m_Notifier.Directories.Clear();
             m_Notifier.Directories.Add(m_PathEdit.Path);
             m_Notifier.Enabled = true;
