@@ -11,8 +11,24 @@ namespace Cysaren.Shell
     /// </summary>
     public class ShellBrowser : IDisposable
     {
+        /// <summary>The number of columns that the browser gives for a file-system item.</summary>
+        public const int MAX_COLUMNS = 8;
+
+        // the columns by shell index, with their header texts
+        private static readonly SHCOLUMNID[] s_Columns =
+        {
+            SHCOLUMNID.ShellColumnName, SHCOLUMNID.ShellColumnSize, SHCOLUMNID.ShellColumnType, SHCOLUMNID.ShellColumnWriteTime,
+            SHCOLUMNID.ShellColumnCreateTime, SHCOLUMNID.ShellColumnAccessTime, SHCOLUMNID.ShellColumnAttributes, SHCOLUMNID.ShellColumnParentFolder
+        };
+        private static readonly string[] s_Headers = { "Name", "Size", "Type", "Date modified", "Date created", "Date accessed", "Attributes", "In Folder" };
+
         private ItemIdList m_AbsoluteItemIdList;
         private bool m_ShowErrorMessages = true;
+        private string m_Folder = string.Empty;
+        private ItemIdList m_ItemIdList;
+
+        /// <summary>Raised, cancellable, before the browser carries out a command on its item.</summary>
+        public event EventHandler<BeforeShellCommandEventArgs> BeforeShellCommand;
 
         /// <summary>Creates a browser for the given item.</summary>
         public ShellBrowser(ItemIdList p_AbsoluteItemIdList)
@@ -25,6 +41,127 @@ namespace Cysaren.Shell
         {
             get { return m_AbsoluteItemIdList; }
             set { m_AbsoluteItemIdList = value; }
+        }
+
+        /// <summary>The folder whose items the browser gives columns for; "" is the desktop.</summary>
+        public string Folder
+        {
+            get { return m_Folder; }
+            set { m_Folder = value ?? string.Empty; }
+        }
+
+        /// <summary>The special folder that Folder is; setting it moves Folder there.</summary>
+        public ShellFolder SpecialFolder
+        {
+            get { return new ItemIdList(m_Folder).SpecialFolder; }
+            set
+            {
+                if (value == ShellFolder.Desktop)
+                    Folder = string.Empty;
+                else if (value == ShellFolder.Personal)
+                    Folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            }
+        }
+
+        /// <summary>The item, relative to Folder, whose column texts GetColumnText gives.</summary>
+        public ItemIdList ItemIdList
+        {
+            get { return m_ItemIdList; }
+            set { m_ItemIdList = value; }
+        }
+
+        /// <summary>True if Folder exists (and unless p_FolderOnly the item too); shows the error if p_ShowErrors.</summary>
+        public bool CheckIfValid(bool p_ShowErrors, bool p_FolderOnly)
+        {
+            bool valid = (m_Folder.Length == 0 || Directory.Exists(m_Folder)) && (p_FolderOnly || File.Exists(ItemPath(m_ItemIdList)) || Directory.Exists(ItemPath(m_ItemIdList)));
+            if (!valid)
+                ShowError(Messages.MESSAGE_NO_VALID_DIRECTORY, p_ShowErrors, new DirectoryNotFoundException(m_Folder));
+            return valid;
+        }
+
+        /// <summary>False off Windows; on Windows true from Vista on.</summary>
+        public static bool IsVistaOrLater
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6; }
+        }
+
+        /// <summary>Returns the shell index of the column, or -1.</summary>
+        public int GetIndexOfShColumnID(SHCOLUMNID p_Column)
+        {
+            return Array.IndexOf(s_Columns, p_Column);
+        }
+
+        /// <summary>Returns the header text of the column, or its text for ItemIdList.</summary>
+        public string GetColumnText(SHCOLUMNID p_Column, bool p_Header)
+        {
+            return GetColumnText(GetIndexOfShColumnID(p_Column), p_Header);
+        }
+
+        /// <summary>Returns the header text of the column with the shell index, or its text for ItemIdList.</summary>
+        public string GetColumnText(int p_Column, bool p_Header)
+        {
+            if (p_Column < 0 || p_Column >= MAX_COLUMNS)
+                return string.Empty;
+            if (p_Header)
+                return s_Headers[p_Column];
+            string path = ItemPath(m_ItemIdList);
+            object value = ColumnValue(path, p_Column);
+            if (value is long)
+                return Directory.Exists(path) ? string.Empty : ((long)value + 1023) / 1024 + " KB";
+            if (value is DateTime)
+                return File.Exists(path) || Directory.Exists(path) ? ((DateTime)value).ToString("g") : string.Empty;
+            if (value is FileAttributes)
+                return AttributeText((FileAttributes)value);
+            return (string)value;
+        }
+
+        /// <summary>Compares two items, relative to Folder, by the value of the column with the shell index.</summary>
+        public int CompareIdLists(ItemIdList p_Item1, ItemIdList p_Item2, int p_Column)
+        {
+            string path1 = ItemPath(p_Item1), path2 = ItemPath(p_Item2);
+            object value1 = ColumnValue(path1, p_Column), value2 = ColumnValue(path2, p_Column);
+            int result = value1 is string ? string.Compare((string)value1, (string)value2, StringComparison.CurrentCultureIgnoreCase) : ((IComparable)value1).CompareTo(value2);
+            return result != 0 ? result : string.Compare(Path.GetFileName(path1), Path.GetFileName(path2), StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        private string ItemPath(ItemIdList p_Item)
+        {
+            return p_Item == null ? m_Folder : Path.Combine(m_Folder, p_Item.Path);
+        }
+
+        // the value of a column for the item at p_Path, read from the disk
+        private static object ColumnValue(string p_Path, int p_Column)
+        {
+            FileSystemInfo info = Directory.Exists(p_Path) ? (FileSystemInfo)new DirectoryInfo(p_Path) : new FileInfo(p_Path);
+            switch (p_Column)
+            {
+                case 1:
+                    return info is FileInfo && info.Exists ? ((FileInfo)info).Length : 0L;
+                case 2:
+                    return info is DirectoryInfo ? "File folder" : info.Extension.Length > 1 ? info.Extension.Substring(1).ToUpperInvariant() + " File" : "File";
+                case 3:
+                    return info.LastWriteTime;
+                case 4:
+                    return info.CreationTime;
+                case 5:
+                    return info.LastAccessTime;
+                case 6:
+                    return info.Exists ? info.Attributes : (FileAttributes)0;
+                case 7:
+                    return Path.GetDirectoryName(p_Path) ?? string.Empty;
+                default:
+                    return info.Name;
+            }
+        }
+
+        private static string AttributeText(FileAttributes p_Attributes)
+        {
+            string text = string.Empty;
+            if ((p_Attributes & FileAttributes.ReadOnly) != 0) text += "R";
+            if ((p_Attributes & FileAttributes.Hidden) != 0) text += "H";
+            if ((p_Attributes & FileAttributes.System) != 0) text += "S";
+            if ((p_Attributes & FileAttributes.Archive) != 0) text += "A";
+            return text;
         }
 
         /// <summary>True if errors are shown in a message box.</summary>
@@ -42,6 +179,11 @@ namespace Cysaren.Shell
         {
             p_Renamed = false;
             string oldPath = m_AbsoluteItemIdList.Path;
+            var command = new BeforeShellCommandEventArgs("rename");
+            if (BeforeShellCommand != null)
+                BeforeShellCommand(this, command);
+            if (command.Cancel)
+                return m_AbsoluteItemIdList.Caption;
             try
             {
                 string newPath = Path.Combine(Path.GetDirectoryName(oldPath), p_NewName);

@@ -66,9 +66,6 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             {
                 reg.Inotify = inotify_init();
                 AddWatch(reg, reg.Path);
-                if (reg.Subtree)
-                    foreach (string folder in Directory.GetDirectories(reg.Path, "*", SearchOption.AllDirectories))
-                        AddWatch(reg, folder);
                 new Thread(() => ReadChanges(reg)) { IsBackground = true }.Start();
             }
             lock (s_Registrations)
@@ -85,6 +82,18 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             if (watch >= 0)
                 lock (p_Registration.Watches)
                     p_Registration.Watches[watch] = p_Folder;
+            if (!p_Registration.Subtree)
+                return;
+            try
+            {
+                foreach (string folder in Directory.GetDirectories(p_Folder))
+                    if ((File.GetAttributes(folder) & FileAttributes.ReparsePoint) == 0)
+                        AddWatch(p_Registration, folder);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                // a folder that can't be read is not watched
+            }
         }
 
         // reads the registration's inotify events until it is deregistered

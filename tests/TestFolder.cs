@@ -1,9 +1,30 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
+
+// The controls share one X connection: the tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Cysaren.Shell.Tests
 {
+    // Posts to the thread that creates it, through its message loop, as a WinForms program's context does
+    // (Mono's WindowsFormsSynchronizationContext posts to the first thread that used it).
+    internal class ThreadContext : SynchronizationContext
+    {
+        private readonly Control m_Control = new Control();
+
+        public ThreadContext()
+        {
+            m_Control.CreateControl();
+        }
+
+        public override void Post(SendOrPostCallback p_Callback, object p_State)
+        {
+            m_Control.BeginInvoke(p_Callback, p_State);
+        }
+    }
+
     // Makes empty folders for the tests and pumps the message loop.
     internal static class TestFolder
     {
