@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -60,13 +59,6 @@ namespace Cysaren.Shell.Tests
             m_List.Search(p_Paths.Length == 0 ? new[] { m_Dir } : p_Paths);
             Assert.True(TestFolder.PumpUntil(() => m_Completed.Count > 0));
             return Names().OrderBy(n => n, StringComparer.Ordinal).ToArray();
-        }
-
-        private static void Click(Control p_Control, int p_X, int p_Y, int p_Button)
-        {
-            var point = p_Control.PointToScreen(new System.Drawing.Point(p_X, p_Y));
-            Process.Start("xdotool", "mousemove " + point.X + " " + point.Y + " click " + p_Button).WaitForExit();
-            TestFolder.PumpUntil(() => false, 300);
         }
 
         [Fact]
@@ -164,13 +156,13 @@ namespace Cysaren.Shell.Tests
             Search(new SearchOptions { Filter = "*.txt" });
             Func<int, int> left = index => m_List.Columns.Cast<ColumnHeader>().Where(c => c.DisplayIndex < m_List.Columns[index].DisplayIndex).Sum(c => c.Width) + 10;
 
-            Click(m_List, left(0), 8, 1);
+            TestFolder.Click(m_List, left(0), 8, 1);
             Assert.Equal(new[] { "a.txt", "big.txt", "c.txt" }, Names());
-            Click(m_List, left(0), 8, 1);
+            TestFolder.Click(m_List, left(0), 8, 1);
             Assert.Equal(new[] { "c.txt", "big.txt", "a.txt" }, Names());
-            Click(m_List, left(2), 8, 1);
+            TestFolder.Click(m_List, left(2), 8, 1);
             Assert.Equal(new[] { "a.txt", "c.txt", "big.txt" }, Names());
-            Click(m_List, left(4), 8, 1);
+            TestFolder.Click(m_List, left(4), 8, 1);
             Assert.Equal(new[] { "big.txt", "c.txt", "a.txt" }, Names());
             m_List.Sorting = SortOrder.Descending;
             Assert.True(m_List.Compare(m_List.Items[0], m_List.Items[2]) > 0);
@@ -180,7 +172,7 @@ namespace Cysaren.Shell.Tests
         public void TheHeaderMenuHidesAndShowsColumnsAndDetailsBringsThemBack()
         {
             m_List.Add(Sub("a.txt"));
-            Click(m_List, 10, 8, 3);
+            TestFolder.Click(m_List, 10, 8, 3);
             Assert.True(TestFolder.PumpUntil(() => m_List.HeaderMenuStrip.Visible));
             var entries = m_List.HeaderMenuStrip.Items.Cast<ColumnMenuItem>().ToList();
             Assert.Equal(new[] { "Name", "In Folder", "Size", "Type", "Date modified", "Date created", "Date accessed", "Attributes" }, entries.Select(e => e.Text));

@@ -126,7 +126,7 @@ namespace Cysaren.Shell.Tests
             var deep = a.GetChildNode("deep");
             Assert.Equal(CheckState.UnChecked, a.CheckState);
 
-            a.InvertCheckState();
+            TestFolder.Click(m_Tree, a.Bounds.Left - 8, a.Bounds.Top + a.Bounds.Height / 2, 1);
             Assert.Equal(CheckState.Checked, a.CheckState);
             Assert.Equal(CheckState.Checked, connector.SelectionList.GetCheckState(new ItemIdList(a.FullPath)));
             Assert.Equal(CheckState.Grayed, m_Root.CheckState);

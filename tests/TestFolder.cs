@@ -45,6 +45,14 @@ namespace Cysaren.Shell.Tests
                 throw new IOException("rename failed");
         }
 
+        // Clicks p_Control at the client point with the mouse button (1 left, 3 right), as a user does.
+        public static void Click(Control p_Control, int p_X, int p_Y, int p_Button)
+        {
+            var point = p_Control.PointToScreen(new System.Drawing.Point(p_X, p_Y));
+            System.Diagnostics.Process.Start("xdotool", "mousemove " + point.X + " " + point.Y + " click " + p_Button).WaitForExit();
+            PumpUntil(() => false, 300);
+        }
+
         // Pumps the message loop until the condition holds or the time runs out.
         public static bool PumpUntil(Func<bool> p_Condition, int p_Milliseconds = 5000)
         {
