@@ -249,7 +249,7 @@ namespace Cysaren.Shell
         }
 
         /// <summary>Writes the check of p_Path's item into the connector's selection.</summary>
-        public void CheckBoxHit(string p_Path)
+        protected void CheckBoxHit(string p_Path)
         {
             foreach (T item in Items)
                 if (item.Path == p_Path && m_ShellControlConnector != null)
@@ -268,7 +268,7 @@ namespace Cysaren.Shell
         }
 
         /// <summary>True if the column is no shell column.</summary>
-        public bool IsCustomColumn(int p_Column)
+        protected bool IsCustomColumn(int p_Column)
         {
             return p_Column < 0 || p_Column >= Columns.Count || !(Columns[p_Column].Tag is int);
         }
@@ -318,7 +318,7 @@ namespace Cysaren.Shell
             StoreColumnWidths();
             m_UsedShColumnIds[(int)Columns[index].Tag] = SHCOLUMNID.ShellColumnInvalid;
             foreach (T item in Items)
-                if (index < item.SubItems.Count && index > 0)
+                if (index < item.SubItems.Count)
                     item.SubItems.RemoveAt(index);
             Columns.RemoveAt(index);
             ColumnOrder = GetColumnOrder();

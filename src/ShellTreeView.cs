@@ -71,7 +71,7 @@ namespace Cysaren.Shell
         }
 
         /// <summary>Re-reads p_Node's subfolders from disk, keeping the nodes that still exist; with p_Recursive also in its expanded children.</summary>
-        public void RefreshNodeSafe(ShellTreeNode p_Node, bool p_Recursive)
+        internal void RefreshNodeSafe(ShellTreeNode p_Node, bool p_Recursive)
         {
             if (!p_Node.IsFolder || p_Node.GetAbsoluteItemId().IsInvalid)
                 return;
@@ -128,25 +128,25 @@ namespace Cysaren.Shell
         }
 
         /// <summary>Refreshes the check states of the node's ancestors and descendants after its own changed.</summary>
-        public void OnCheckStateChanged(ShellTreeNode p_Node, CheckState p_OldState)
+        internal void OnCheckStateChanged(ShellTreeNode p_Node, CheckState p_OldState)
         {
             p_Node.RefreshCheckState(ShellTreeNode.RefreshDirection.BOTH);
         }
 
         /// <summary>Returns the browser that works on the tree's items.</summary>
-        public ShellBrowser GetBrowser()
+        internal ShellBrowser GetBrowser()
         {
             return m_Browser;
         }
 
         /// <summary>Returns the node that was selected before a drag went over the tree.</summary>
-        public TreeNode GetActiveNode()
+        internal TreeNode GetActiveNode()
         {
             return m_ActiveNode;
         }
 
         /// <summary>Sets the node that was selected before a drag went over the tree.</summary>
-        public void SetActiveNode(TreeNode p_Node)
+        internal void SetActiveNode(TreeNode p_Node)
         {
             m_ActiveNode = p_Node;
         }

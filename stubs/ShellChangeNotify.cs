@@ -1,8 +1,8 @@
 // Stand-in for the shell's change notification (shell32 SHChangeNotifyRegister, SHChangeNotifyDeregister,
 // SHChangeNotify and the desktop folder's IShellFolder.CompareIDs), which does not exist under Mono.
-// A registration watches its folder on disk with Linux's inotify (Mono's FileSystemWatcher reports a
-// rename as a create and a delete) and posts each change as the
-// registered message to the registered window, which then handles it on its own thread, as on Windows.
+// A registration watches its folder on disk with Linux's inotify, which tells a folder from a file
+// even once it is deleted, and posts each change as the registered message to the registered window,
+// which then handles it on its own thread, as on Windows.
 // WParam points at the two PIDLs of the change (old and new path), LParam is the event.
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             public int Inotify = -1;
             public volatile bool Stopped;
             public readonly Dictionary<int, string> Watches = new Dictionary<int, string>();
-            public readonly List<IntPtr> Posted = new List<IntPtr>();
         }
 
         private struct PollFd
@@ -57,6 +56,7 @@ namespace Cysaren.Shell.AutoCompleteHelpers
 
         private static readonly Dictionary<uint, Registration> s_Registrations = new Dictionary<uint, Registration>();
         private static uint s_NextRegistration = 1;
+        private static readonly Queue<KeyValuePair<int, IntPtr>> s_Posted = new Queue<KeyValuePair<int, IntPtr>>();
 
         /// <summary>Registers p_Window to receive p_Message for the changes of p_Entry's folder; returns the registration id.</summary>
         public static uint SHChangeNotifyRegister(IntPtr p_Window, WatchFlags p_Flags, NativeEventType p_Events, uint p_Message, int p_Count, ref ChangeNotifyEntry p_Entry)
@@ -65,8 +65,11 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             if (reg.Path.Length > 0 && Directory.Exists(reg.Path))
             {
                 reg.Inotify = inotify_init();
-                AddWatch(reg, reg.Path);
-                new Thread(() => ReadChanges(reg)) { IsBackground = true }.Start();
+                if (reg.Inotify >= 0)
+                {
+                    AddWatch(reg, reg.Path);
+                    new Thread(() => ReadChanges(reg)) { IsBackground = true }.Start();
+                }
             }
             lock (s_Registrations)
             {
@@ -186,12 +189,6 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 s_Registrations.Remove(p_Registration);
             }
             reg.Stopped = true;
-            lock (reg)
-            {
-                foreach (IntPtr block in reg.Posted)
-                    FreeNotifyData(block);
-                reg.Posted.Clear();
-            }
             return true;
         }
 
@@ -229,19 +226,31 @@ namespace Cysaren.Shell.AutoCompleteHelpers
 
         private static void Post(Registration p_Registration, NativeEventType p_Event, string p_Path1, string p_Path2)
         {
-            if ((p_Registration.Events & p_Event) == 0)
+            if ((p_Registration.Events & p_Event) == 0 || p_Registration.Stopped)
                 return;
 
-            // two PIDL pointers followed by nothing: the PIDLs are allocated on their own
+            // the two PIDL pointers; each PIDL is allocated on its own
             IntPtr block = Marshal.AllocHGlobal(2 * IntPtr.Size);
             Marshal.WriteIntPtr(block, 0, Marshal.StringToHGlobalUni(p_Path1));
             Marshal.WriteIntPtr(block, IntPtr.Size, p_Path2 == null ? IntPtr.Zero : Marshal.StringToHGlobalUni(p_Path2));
-            lock (p_Registration)
-                p_Registration.Posted.Add(block);
+            // a posted message is handled long before a minute has passed: its data is freed then
+            lock (s_Posted)
+            {
+                while (s_Posted.Count > 0 && Environment.TickCount - s_Posted.Peek().Key > 60000)
+                    FreeNotifyData(s_Posted.Dequeue().Value);
+                s_Posted.Enqueue(new KeyValuePair<int, IntPtr>(Environment.TickCount, block));
+            }
 
             MethodInfo post = s_XplatUI.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null,
                 new[] { typeof(IntPtr), s_Msg, typeof(IntPtr), typeof(IntPtr) }, null);
-            post.Invoke(null, new object[] { p_Registration.Window, Enum.ToObject(s_Msg, (int)p_Registration.Message), block, new IntPtr((int)p_Event) });
+            try
+            {
+                post.Invoke(null, new object[] { p_Registration.Window, Enum.ToObject(s_Msg, (int)p_Registration.Message), block, new IntPtr((int)p_Event) });
+            }
+            catch (TargetInvocationException)
+            {
+                // the window was destroyed while the change was read
+            }
         }
 
         /// <summary>Destroys a window that no NativeWindow holds any more (user32 DestroyWindow).</summary>
