@@ -58,7 +58,12 @@ namespace Cysaren.Shell
                 m_CheckBoxes = value;
                 StateImageList = value ? CreateCheckBoxImages() : null;
                 foreach (ShellTreeNode node in AllNodes(Nodes))
-                    node.CheckState = value ? m_ShellControlConnector == null ? CheckState.UnChecked : m_ShellControlConnector.SelectionList.GetCheckState(node.GetAbsoluteItemId()) : CheckState.None;
+                {
+                    if (value)
+                        node.RefreshCheckState();
+                    else
+                        node.CheckState = CheckState.None;
+                }
             }
         }
 
