@@ -216,9 +216,9 @@ namespace Cysaren.Shell
         /// <summary>Lists p_Path, once; returns its item.</summary>
         public T Add(string p_Path)
         {
-            foreach (T listed in Items)
-                if (listed.Path == p_Path)
-                    return listed;
+            T listed = Find(p_Path);
+            if (listed != null)
+                return listed;
             InitColumns();
             var item = new T();
             item.SetPath(p_Path);
@@ -239,26 +239,31 @@ namespace Cysaren.Shell
         /// <summary>Takes p_Path out of the list; returns its item, or null if it was not listed.</summary>
         public T Remove(string p_Path)
         {
+            T item = Find(p_Path);
+            if (item != null)
+                base.Items.Remove(item);
+            return item;
+        }
+
+        // the item of p_Path, or null
+        private T Find(string p_Path)
+        {
             foreach (T item in Items)
                 if (item.Path == p_Path)
-                {
-                    base.Items.Remove(item);
                     return item;
-                }
             return null;
         }
 
         /// <summary>Writes the check of p_Path's item into the connector's selection.</summary>
         protected void CheckBoxHit(string p_Path)
         {
-            foreach (T item in Items)
-                if (item.Path == p_Path && m_ShellControlConnector != null)
-                {
-                    if (item.Checked)
-                        m_ShellControlConnector.SelectionList.AddPathToSelection(p_Path);
-                    else
-                        m_ShellControlConnector.SelectionList.RemovePathFromSelection(p_Path);
-                }
+            T item = Find(p_Path);
+            if (item == null || m_ShellControlConnector == null)
+                return;
+            if (item.Checked)
+                m_ShellControlConnector.SelectionList.AddPathToSelection(p_Path);
+            else
+                m_ShellControlConnector.SelectionList.RemovePathFromSelection(p_Path);
         }
 
         /// <summary>Compares two items for the sort; the derived list decides.</summary>
@@ -342,7 +347,7 @@ namespace Cysaren.Shell
             for (int i = 0; i < ShellBrowser.MAX_COLUMNS; i++)
             {
                 string text = shellBrowserInstance.GetColumnText(i, true);
-                var id = ColumnIdOf(i);
+                var id = ShellBrowser.GetShColumnID(i);
                 if (id.Equals(SHCOLUMNID.ShellColumnParentFolder))
                     continue;
                 var entry = new ColumnMenuItem(text) { CheckOnClick = true };
@@ -350,14 +355,6 @@ namespace Cysaren.Shell
                 entry.Click += OnHeaderContextMenuClick;
                 m_HeaderMenuStrip.Items.Add(entry);
             }
-        }
-
-        private SHCOLUMNID ColumnIdOf(int p_ShellIndex)
-        {
-            foreach (var field in typeof(SHCOLUMNID).GetFields())
-                if (field.IsStatic && shellBrowserInstance.GetIndexOfShColumnID((SHCOLUMNID)field.GetValue(null)) == p_ShellIndex)
-                    return (SHCOLUMNID)field.GetValue(null);
-            return SHCOLUMNID.ShellColumnInvalid;
         }
 
         /// <summary>Shows or hides the column of the clicked header menu entry.</summary>

@@ -12,6 +12,7 @@ namespace Cysaren.Shell
         private string m_Path;
         private ItemIdList m_RelativeItemIdList;
         private bool m_ColumnInfoAvailable;
+        private bool m_Counted;
         private int m_FileCount;
         private long m_FileSize;
 
@@ -50,13 +51,21 @@ namespace Cysaren.Shell
         /// <summary>1 for a file; the number of files within a folder, counted recursively.</summary>
         public int FileCount
         {
-            get { return m_FileCount; }
+            get
+            {
+                Count();
+                return m_FileCount;
+            }
         }
 
         /// <summary>The length of a file; the size of a folder's files, counted recursively.</summary>
         public long FileSize
         {
-            get { return m_FileSize; }
+            get
+            {
+                Count();
+                return m_FileSize;
+            }
         }
 
         /// <summary>Fills the texts of all columns of the item's list.</summary>
@@ -83,9 +92,19 @@ namespace Cysaren.Shell
             SubItems[p_Index].Text = list.ShellBrowser.GetColumnText((int)list.Columns[p_Index].Tag, false);
         }
 
-        /// <summary>Counts the files and their size, recursively for a folder.</summary>
+        /// <summary>Marks the item's details as filled; its files are counted when FileCount or FileSize is first read.</summary>
         public void CompleteDetails(FileList p_List)
         {
+            m_Counted = false;
+            m_ColumnInfoAvailable = true;
+        }
+
+        // counts the files and their size once, recursively for a folder
+        private void Count()
+        {
+            if (m_Counted)
+                return;
+            m_Counted = true;
             m_FileCount = 0;
             m_FileSize = 0;
             try
@@ -107,7 +126,6 @@ namespace Cysaren.Shell
             catch (UnauthorizedAccessException)
             {
             }
-            m_ColumnInfoAvailable = true;
         }
     }
 }

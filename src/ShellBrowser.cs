@@ -91,6 +91,12 @@ namespace Cysaren.Shell
             return Array.IndexOf(s_Columns, p_Column);
         }
 
+        /// <summary>Returns the column with the shell index.</summary>
+        internal static SHCOLUMNID GetShColumnID(int p_Column)
+        {
+            return s_Columns[p_Column];
+        }
+
         /// <summary>Returns the header text of the column, or its text for ItemIdList.</summary>
         public string GetColumnText(SHCOLUMNID p_Column, bool p_Header)
         {
@@ -105,11 +111,12 @@ namespace Cysaren.Shell
             if (p_Header)
                 return s_Headers[p_Column];
             string path = ItemPath(m_ItemIdList);
-            object value = ColumnValue(path, p_Column);
+            FileSystemInfo info = InfoOf(path);
+            object value = ColumnValue(info, path, p_Column);
             if (value is long)
-                return Directory.Exists(path) ? string.Empty : ((long)value + 1023) / 1024 + " KB";
+                return info is DirectoryInfo ? string.Empty : ((long)value + 1023) / 1024 + " KB";
             if (value is DateTime)
-                return File.Exists(path) || Directory.Exists(path) ? ((DateTime)value).ToString("g") : string.Empty;
+                return info.Exists ? ((DateTime)value).ToString("g") : string.Empty;
             if (value is FileAttributes)
                 return AttributeText((FileAttributes)value);
             return (string)value;
@@ -119,7 +126,7 @@ namespace Cysaren.Shell
         public int CompareIdLists(ItemIdList p_Item1, ItemIdList p_Item2, int p_Column)
         {
             string path1 = ItemPath(p_Item1), path2 = ItemPath(p_Item2);
-            object value1 = ColumnValue(path1, p_Column), value2 = ColumnValue(path2, p_Column);
+            object value1 = ColumnValue(InfoOf(path1), path1, p_Column), value2 = ColumnValue(InfoOf(path2), path2, p_Column);
             int result = value1 is string ? string.Compare((string)value1, (string)value2, StringComparison.CurrentCultureIgnoreCase) : ((IComparable)value1).CompareTo(value2);
             return result != 0 ? result : string.Compare(Path.GetFileName(path1), Path.GetFileName(path2), StringComparison.CurrentCultureIgnoreCase);
         }
@@ -129,10 +136,15 @@ namespace Cysaren.Shell
             return p_Item == null ? m_Folder : Path.Combine(m_Folder, p_Item.Path);
         }
 
-        // the value of a column for the item at p_Path, read from the disk
-        private static object ColumnValue(string p_Path, int p_Column)
+        // the folder or file at p_Path, read from the disk
+        private static FileSystemInfo InfoOf(string p_Path)
         {
-            FileSystemInfo info = Directory.Exists(p_Path) ? (FileSystemInfo)new DirectoryInfo(p_Path) : new FileInfo(p_Path);
+            return Directory.Exists(p_Path) ? (FileSystemInfo)new DirectoryInfo(p_Path) : new FileInfo(p_Path);
+        }
+
+        // the value of a column for the item at p_Path
+        private static object ColumnValue(FileSystemInfo info, string p_Path, int p_Column)
+        {
             switch (p_Column)
             {
                 case 1:

@@ -223,6 +223,8 @@ namespace Cysaren.Shell.AutoCompleteHelpers
 
         private static readonly Type s_XplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
         private static readonly Type s_Msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+        private static readonly MethodInfo s_PostMessage = s_XplatUI.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null,
+            new[] { typeof(IntPtr), s_Msg, typeof(IntPtr), typeof(IntPtr) }, null);
 
         private static void Post(Registration p_Registration, NativeEventType p_Event, string p_Path1, string p_Path2)
         {
@@ -241,11 +243,9 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 s_Posted.Enqueue(new KeyValuePair<int, IntPtr>(Environment.TickCount, block));
             }
 
-            MethodInfo post = s_XplatUI.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null,
-                new[] { typeof(IntPtr), s_Msg, typeof(IntPtr), typeof(IntPtr) }, null);
             try
             {
-                post.Invoke(null, new object[] { p_Registration.Window, Enum.ToObject(s_Msg, (int)p_Registration.Message), block, new IntPtr((int)p_Event) });
+                s_PostMessage.Invoke(null, new object[] { p_Registration.Window, Enum.ToObject(s_Msg, (int)p_Registration.Message), block, new IntPtr((int)p_Event) });
             }
             catch (TargetInvocationException)
             {
