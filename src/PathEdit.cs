@@ -537,6 +537,7 @@ namespace Cysaren.Shell
 
 			//Set default path in the dialog ...
 			fd.SelectedPath = textBox.Text;
+			fd.Description = dialogTitle;
 			//...and show the dialog
 			DialogResult result = fd.ShowDialog();
 
@@ -558,6 +559,7 @@ namespace Cysaren.Shell
 
 			//Set default path in the dialog...
 			fd.InitialDirectory	= textBox.Text;
+			fd.Title			= dialogTitle;
 
 			//As well as the default extension for the dialog and maybe some filters.
 			fd.DefaultExt		= defaultExt;

@@ -150,6 +150,10 @@ namespace Cysaren.Shell
 			set
 			{
 				_Filter = value == null ? string.Empty : value;
+				_FilterList = new List<string>();
+				foreach (string part in _Filter.Split(';'))
+					if (part.Trim().Length > 0)
+						_FilterList.Add(part.Trim());
 
 				_FilterRegex = _FilterIgnoreCase ? ShellBrowser.Filter2Regex(value) : ShellBrowser.Filter2Regex(value, RegexOptions.None);
 			}

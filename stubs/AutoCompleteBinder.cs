@@ -1,5 +1,6 @@
 // Stand-in for the shell's autocompletion (shlwapi SHAutoComplete), which does not exist under Mono:
-// the TextBox's own AutoCompleteMode and AutoCompleteSource do the work.
+// it sets the TextBox's own AutoCompleteMode and AutoCompleteSource, which complete under .NET on Windows;
+// Mono's TextBox completes only from a custom source, so under Mono nothing is completed.
 using System.Windows.Forms;
 
 namespace Cysaren.Shell.AutoCompleteHelpers
@@ -9,7 +10,7 @@ namespace Cysaren.Shell.AutoCompleteHelpers
     /// </summary>
     internal static partial class AutoCompleteBinder
     {
-        /// <summary>Lets p_TextBox complete file-system paths, URLs, both or nothing.</summary>
+        /// <summary>Sets p_TextBox's own autocompletion to file-system paths, URLs, both or nothing.</summary>
         public static void SetShellAutoComplete(TextBox p_TextBox, bool p_FileSystem, bool p_Url)
         {
             AutoCompleteSource source = AutoCompleteSource.None;

@@ -20,6 +20,7 @@ namespace Cysaren.Shell.Tests
             Assert.False(options.FilterMatches("A.TXT"));
 
             options.Filter = "*.txt;*.md";
+            Assert.Equal(new[] { "*.txt", "*.md" }, options.FilterList);
             Assert.True(options.FilterMatches("a.txt"));
             Assert.True(options.FilterMatches("b.md"));
             Assert.False(options.FilterMatches("c.cs"));
