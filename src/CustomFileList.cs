@@ -424,6 +424,12 @@ namespace Cysaren.Shell
             InitColumns();
         }
 
+        protected override void OnItemChecked(ItemCheckedEventArgs e)
+        {
+            CheckBoxHit(((T)e.Item).Path);
+            base.OnItemChecked(e);
+        }
+
         protected override void OnColumnClick(ColumnClickEventArgs e)
         {
             if (e.Column == m_SortColumn)

@@ -201,6 +201,7 @@ namespace Cysaren.Shell
             {
                if (m_FileSizeCountIncludeFolders || !Directory.Exists(item.Path))
                {
+                  item.CompleteDetails(this);
                   m_TotalFileCount += item.FileCount;
                   m_TotalFileSize += item.FileSize;
                }

@@ -92,14 +92,14 @@ namespace Cysaren.Shell
             SubItems[p_Index].Text = list.ShellBrowser.GetColumnText((int)list.Columns[p_Index].Tag, false);
         }
 
-        /// <summary>Marks the item's details as filled; its files are counted when FileCount or FileSize is first read.</summary>
+        /// <summary>Marks the item's details as filled; its files are counted anew when FileCount or FileSize is next read.</summary>
         public void CompleteDetails(FileList p_List)
         {
             m_Counted = false;
             m_ColumnInfoAvailable = true;
         }
 
-        // counts the files and their size once, recursively for a folder
+        // counts the files and their size once after CompleteDetails, recursively for a folder
         private void Count()
         {
             if (m_Counted)

@@ -64,7 +64,8 @@ namespace Cysaren.Shell.Tests
         [Fact]
         public void SearchListsTheMatchesWithTheirColumnsAndReportsProgress()
         {
-            m_List.SearchFileMatches += (s, e) => e.FileMatchesSearchCriterion &= Path.GetFileName(e.FileName) != "big.txt";
+            // each match is listed before the next one is found
+            m_List.SearchFileMatches += (s, e) => { Thread.Sleep(150); e.FileMatchesSearchCriterion &= Path.GetFileName(e.FileName) != "big.txt"; };
             m_List.SearchOptions = new SearchOptions { Filter = "*.txt" };
             m_List.Search(m_Dir, true);
             Assert.True(TestFolder.PumpUntil(() => m_Completed.Count > 0));
@@ -79,6 +80,7 @@ namespace Cysaren.Shell.Tests
             Assert.Equal(new[] { "a.txt", m_Dir, "1 KB", "TXT File", File.GetLastWriteTime(a.Path).ToString("g") }, a.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
             Assert.Contains(m_Progress, p => p.MatchCount > 0 && p.LastFileSeen.Length > 0 && p.CurrentFolder == Sub("sub"));
             Assert.Equal(100, m_Progress.Max(p => p.PercentageEstimated));
+            Assert.Equal(2, m_Progress.Last().MatchCount);
 
             Assert.Equal(new[] { "c.txt" }, Search(m_List.SearchOptions, Sub("sub"), Sub("missing")));
             Assert.Throws<ArgumentException>(() => m_List.Search(Sub("missing")));
@@ -140,6 +142,10 @@ namespace Cysaren.Shell.Tests
             m_List.CountFolders = true;
             Assert.Equal(2, m_List.TotalFileCount);
             Assert.Equal(40, m_List.TotalFileSize);
+            File.WriteAllText(Sub("a.txt"), new string('a', 100));
+            File.WriteAllText(Sub("sub", "d.txt"), "d");
+            Assert.Equal(3, m_List.TotalFileCount);
+            Assert.Equal(131, m_List.TotalFileSize);
             Assert.True(refreshed >= 2);
 
             m_List.Items.Clear();
@@ -214,6 +220,10 @@ namespace Cysaren.Shell.Tests
             m_List.Add(Sub("big.txt"), false);
             Assert.Equal(CheckState.Checked, connector.SelectionList.GetCheckState(new ItemIdList(Sub("a.txt"))));
             Assert.Equal(CheckState.UnChecked, connector.SelectionList.GetCheckState(new ItemIdList(Sub("big.txt"))));
+            var a = m_List.Items[0];
+            TestFolder.Click(m_List, a.Bounds.Left + 8, a.Bounds.Top + a.Bounds.Height / 2, 1);
+            Assert.False(a.Checked);
+            Assert.Equal(CheckState.UnChecked, connector.SelectionList.GetCheckState(new ItemIdList(Sub("a.txt"))));
         }
 
         [Fact]

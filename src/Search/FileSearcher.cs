@@ -25,6 +25,7 @@ namespace Cysaren.Search
         private readonly List<string> m_PendingFiles = new List<string>();
         private int m_FoldersDone;
         private int m_FoldersEstimated;
+        private int m_MatchCount;
         private int m_LastReport = Environment.TickCount;
 
         /// <summary>Raised on the worker when an exception occurs on one item; unless handled it ends the search.</summary>
@@ -108,8 +109,11 @@ namespace Cysaren.Search
                     if (!m_Options.IncludeHidden && (info.Attributes & FileAttributes.Hidden) != 0)
                         continue;
                     if (Matches(info, isFolder))
+                    {
                         lock (m_PendingFiles)
                             m_PendingFiles.Add(entry);
+                        m_MatchCount++;
+                    }
                     if (isFolder && m_Options.RecursiveSearch && !SearchFolder(entry, p_Depth + 1))
                         return false;
                 }
@@ -145,8 +149,7 @@ namespace Cysaren.Search
             m_LastReport = Environment.TickCount;
             int percentage = m_FoldersEstimated > 0 ? Math.Min(100, m_FoldersDone * 100 / m_FoldersEstimated) : 0;
             var args = new SearchProgressChangedEventArgs(p_LastFile, p_Folder, percentage);
-            lock (m_PendingFiles)
-                args.MatchCount = m_PendingFiles.Count;
+            args.MatchCount = m_MatchCount;
             m_Worker.ReportProgress(percentage, args);
         }
     }
