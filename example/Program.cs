@@ -57,7 +57,6 @@ namespace Cysaren.Shell.Example
 
             m_Changes.SetBounds(8, 440, 870, 160);
             Controls.Add(m_Changes);
-            m_Notifier.Recursive = false;
             m_Notifier.Change += (s, e) => m_Changes.Items.Insert(0, e.Event + " " + e.Path1 + " " + e.Path2);
 
             m_PathEdit.Path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
@@ -77,6 +76,7 @@ namespace Cysaren.Shell.Example
             m_Tree.AutomaticRefresh = true;
             m_Notifier.Directories.Clear();
             m_Notifier.Directories.Add(m_PathEdit.Path);
+            m_Notifier.Recursive = false;
             m_Notifier.Enabled = true;
         }
 

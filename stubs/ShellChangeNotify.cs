@@ -2,7 +2,8 @@
 // SHChangeNotify and the desktop folder's IShellFolder.CompareIDs), which does not exist under Mono.
 // A registration watches its folder on disk with Linux's inotify, which tells a folder from a file
 // even once it is deleted, and posts each change as the registered message to the registered window,
-// which then handles it on its own thread, as on Windows.
+// which then handles it on its own thread, as on Windows. A new folder's watch first reports what the folder
+// already holds, so that nothing made in it at once is lost; a folder moved out of the watched tree is no longer watched.
 // WParam points at the two PIDLs of the change (old and new path), LParam is the event.
 using System;
 using System.Collections.Generic;
@@ -27,6 +28,8 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             public int Inotify = -1;
             public volatile bool Stopped;
             public readonly Dictionary<int, string> Watches = new Dictionary<int, string>();
+            // what a new folder held when its watch was added, reported already: its own create event is not
+            public readonly HashSet<string> Listed = new HashSet<string>();
         }
 
         private struct PollFd
@@ -41,6 +44,9 @@ namespace Cysaren.Shell.AutoCompleteHelpers
 
         [DllImport("libc", SetLastError = true)]
         private static extern int inotify_add_watch(int p_Fd, string p_Path, uint p_Mask);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int inotify_rm_watch(int p_Fd, int p_Watch);
 
         [DllImport("libc", SetLastError = true)]
         private static extern IntPtr read(int p_Fd, byte[] p_Buffer, IntPtr p_Count);
@@ -67,7 +73,7 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 reg.Inotify = inotify_init();
                 if (reg.Inotify >= 0)
                 {
-                    AddWatch(reg, reg.Path);
+                    AddWatch(reg, reg.Path, false);
                     new Thread(() => ReadChanges(reg)) { IsBackground = true }.Start();
                 }
             }
@@ -79,7 +85,8 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             }
         }
 
-        private static void AddWatch(Registration p_Registration, string p_Folder)
+        // watches p_Folder and, for a subtree, the folders below it; with p_Report, reports what they hold as created
+        private static void AddWatch(Registration p_Registration, string p_Folder, bool p_Report)
         {
             int watch = inotify_add_watch(p_Registration.Inotify, p_Folder, IN_MODIFY | IN_ATTRIB | IN_MOVED_FROM | IN_MOVED_TO | IN_CREATE | IN_DELETE);
             if (watch >= 0)
@@ -89,9 +96,15 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 return;
             try
             {
+                if (p_Report)
+                    foreach (string entry in Directory.GetFileSystemEntries(p_Folder))
+                    {
+                        p_Registration.Listed.Add(entry);
+                        Post(p_Registration, Directory.Exists(entry) ? NativeEventType.FolderCreate : NativeEventType.FileCreate, entry, null);
+                    }
                 foreach (string folder in Directory.GetDirectories(p_Folder))
                     if ((File.GetAttributes(folder) & FileAttributes.ReparsePoint) == 0)
-                        AddWatch(p_Registration, folder);
+                        AddWatch(p_Registration, folder, p_Report);
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
@@ -113,8 +126,10 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 if (poll(fds, 1, movedFrom != null ? 20 : 200) <= 0)
                 {
                     if (movedFrom != null)
-                        Post(p_Registration, movedFolder ? NativeEventType.FolderDelete : NativeEventType.FileDelete, movedFrom, null);
+                        MovedOut(p_Registration, movedFrom, movedFolder);
                     movedFrom = null;
+                    // every create event of a listed item has been read
+                    p_Registration.Listed.Clear();
                     continue;
                 }
                 int length = (int)read(p_Registration.Inotify, buffer, new IntPtr(buffer.Length));
@@ -139,9 +154,10 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                         continue;
                     string path = System.IO.Path.Combine(folder, name);
                     bool isFolder = (mask & IN_ISDIR) != 0;
+                    bool listed = p_Registration.Listed.Remove(path);
                     if (movedFrom != null && !((mask & IN_MOVED_TO) != 0 && cookie == movedCookie))
                     {
-                        Post(p_Registration, movedFolder ? NativeEventType.FolderDelete : NativeEventType.FileDelete, movedFrom, null);
+                        MovedOut(p_Registration, movedFrom, movedFolder);
                         movedFrom = null;
                     }
 
@@ -157,15 +173,17 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                         if (isFolder)
                             lock (p_Registration.Watches)
                                 foreach (int key in new List<int>(p_Registration.Watches.Keys))
-                                    if (p_Registration.Watches[key].StartsWith(movedFrom + "/", StringComparison.Ordinal))
+                                    if (IsAtOrBelow(p_Registration.Watches[key], movedFrom))
                                         p_Registration.Watches[key] = path + p_Registration.Watches[key].Substring(movedFrom.Length);
                         movedFrom = null;
                     }
                     else if ((mask & (IN_CREATE | IN_MOVED_TO)) != 0)
                     {
-                        if (isFolder && p_Registration.Subtree)
-                            AddWatch(p_Registration, path);
+                        if (listed)
+                            continue;
                         Post(p_Registration, isFolder ? NativeEventType.FolderCreate : NativeEventType.FileCreate, path, null);
+                        if (isFolder && p_Registration.Subtree)
+                            AddWatch(p_Registration, path, (mask & IN_CREATE) != 0);
                     }
                     else if ((mask & IN_DELETE) != 0)
                         Post(p_Registration, isFolder ? NativeEventType.FolderDelete : NativeEventType.FileDelete, path, null);
@@ -176,6 +194,25 @@ namespace Cysaren.Shell.AutoCompleteHelpers
                 }
             }
             close(p_Registration.Inotify);
+        }
+
+        // p_Path left the watched folders: reported as deleted; a folder's watches and those below it end
+        private static void MovedOut(Registration p_Registration, string p_Path, bool p_Folder)
+        {
+            Post(p_Registration, p_Folder ? NativeEventType.FolderDelete : NativeEventType.FileDelete, p_Path, null);
+            if (p_Folder)
+                lock (p_Registration.Watches)
+                    foreach (int key in new List<int>(p_Registration.Watches.Keys))
+                        if (IsAtOrBelow(p_Registration.Watches[key], p_Path))
+                        {
+                            inotify_rm_watch(p_Registration.Inotify, key);
+                            p_Registration.Watches.Remove(key);
+                        }
+        }
+
+        private static bool IsAtOrBelow(string p_Path, string p_Folder)
+        {
+            return p_Path == p_Folder || p_Path.StartsWith(p_Folder + "/", StringComparison.Ordinal);
         }
 
         /// <summary>Ends a registration made by SHChangeNotifyRegister.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Cysaren.Shell;
 using Xunit;
 
@@ -44,6 +45,36 @@ namespace Cysaren.Shell.Tests
                 Assert.True(WaitFor(events, NotificationEvents.FolderRename, folder, renamedFolder));
                 Directory.Delete(renamedFolder);
                 Assert.True(WaitFor(events, NotificationEvents.FolderDelete, renamedFolder));
+            }
+        }
+
+        [Fact]
+        public void MovedAndNewSubfoldersReportTheirOwnPathsOnce()
+        {
+            string dir = TestFolder.Create(), outside = TestFolder.Create();
+            string sub2 = Directory.CreateDirectory(Path.Combine(dir, "sub2")).FullName, sub2b = Path.Combine(dir, "sub2b");
+            string sub3 = Directory.CreateDirectory(Path.Combine(dir, "sub3")).FullName;
+            using (var notifier = new ShellChangeNotifier())
+            {
+                var events = Listen(notifier);
+                notifier.Directories.Add(dir);
+                notifier.Enabled = true;
+                TestFolder.Rename(sub2, sub2b);
+                Assert.True(WaitFor(events, NotificationEvents.FolderRename, sub2, sub2b));
+                File.WriteAllText(Path.Combine(sub2b, "after.txt"), "x");
+                Assert.True(WaitFor(events, NotificationEvents.FileCreate, Path.Combine(sub2b, "after.txt")));
+
+                TestFolder.Rename(sub3, Path.Combine(outside, "sub3"));
+                Assert.True(WaitFor(events, NotificationEvents.FolderDelete, sub3));
+                File.WriteAllText(Path.Combine(outside, "sub3", "out.txt"), "x");
+                Assert.False(TestFolder.PumpUntil(() => events.Exists(e => e.Path1.EndsWith("out.txt")), 1000));
+
+                for (int i = 0; i < 20; i++)
+                    File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "new" + i)).FullName, "f.txt"), "x");
+                Func<string[]> created = () => events.Where(e => e.Event == NotificationEvents.FileCreate && e.Path1.EndsWith("f.txt")).Select(e => e.Path1).ToArray();
+                TestFolder.PumpUntil(() => false, 1000);
+                Assert.Equal(20, created().Distinct().Count());
+                Assert.Equal(20, created().Length);
             }
         }
 
