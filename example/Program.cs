@@ -73,7 +73,6 @@ namespace Cysaren.Shell.Example
             m_Tree.Nodes.Add(root);
             root.Refresh(false);
             root.Expand();
-            m_Tree.AutomaticRefresh = true;
             m_Notifier.Directories.Clear();
             m_Notifier.Directories.Add(m_PathEdit.Path);
             m_Notifier.Recursive = false;

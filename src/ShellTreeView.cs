@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Cysaren.Shell
@@ -80,6 +81,8 @@ namespace Cysaren.Shell
         {
             if (!p_Node.IsFolder || p_Node.GetAbsoluteItemId().IsInvalid)
                 return;
+            if (AutomaticRefresh)
+                WatchRoots();
             BeginUpdate();
             try
             {
@@ -231,13 +234,22 @@ namespace Cysaren.Shell
             return node != null && node.IsFolder ? node : null;
         }
 
-        // watches the folders of the root nodes
+        // watches the folders of the root nodes; registers again only when they changed, as that loses events
         private void WatchRoots()
         {
-            m_Notifier.Directories.Clear();
+            var folders = new List<string>();
             foreach (TreeNode node in Nodes)
                 if (node is ShellTreeNode && ((ShellTreeNode)node).FullPath.Length > 0)
-                    m_Notifier.Directories.Add(((ShellTreeNode)node).FullPath);
+                    folders.Add(((ShellTreeNode)node).FullPath);
+            var watched = new List<string>();
+            for (int i = 0; i < m_Notifier.Directories.Count; i++)
+                if (m_Notifier.Directories[i].Length > 0)
+                    watched.Add(m_Notifier.Directories[i]);
+            if (watched.SequenceEqual(folders))
+                return;
+            m_Notifier.Directories.Clear();
+            foreach (string folder in folders)
+                m_Notifier.Directories.Add(folder);
         }
 
         private void OnShellChanged(object sender, ChangeNotificationEventArgs e)
@@ -254,6 +266,14 @@ namespace Cysaren.Shell
                         break;
                     }
             }
+            // the loaded children of a renamed folder are read again at its new path
+            if (e.Event == NotificationEvents.FolderRename)
+                foreach (ShellTreeNode node in AllNodes(Nodes))
+                    if (node.FullPath == e.Path2 && !node.loadChildren)
+                    {
+                        RefreshNodeSafe(node, true);
+                        break;
+                    }
         }
 
         private static IEnumerable<ShellTreeNode> AllNodes(TreeNodeCollection p_Nodes)

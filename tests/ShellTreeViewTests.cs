@@ -83,6 +83,23 @@ namespace Cysaren.Shell.Tests
             Directory.CreateDirectory(Path.Combine(m_Dir, "auto"));
             Directory.Delete(Path.Combine(m_Dir, "a", "new"));
             Assert.True(TestFolder.PumpUntil(() => m_Root.GetChildNode("auto") != null && a.Nodes.Count == 1));
+
+            // the loaded children of a renamed folder follow it
+            Assert.True(a.Rename("moved"));
+            Assert.True(TestFolder.PumpUntil(() => a.GetChildNode("deep") != null && a.GetChildNode("deep").FullPath == Path.Combine(m_Dir, "moved", "deep")));
+        }
+
+        [Fact]
+        public void AutomaticRefreshWatchesTheRootsAddedAfterIt()
+        {
+            m_Tree.Nodes.Clear();
+            m_Tree.AutomaticRefresh = true;
+            var root = new ShellTreeNode(new ItemIdList(m_Dir), "root", null, true);
+            m_Tree.Nodes.Add(root);
+            root.Refresh(false);
+            root.Expand();
+            Directory.CreateDirectory(Path.Combine(m_Dir, "z"));
+            Assert.True(TestFolder.PumpUntil(() => root.GetChildNode("z") != null));
         }
 
         [Fact]
