@@ -150,10 +150,7 @@ namespace Cysaren.Shell
 			set
 			{
 				_Filter = value == null ? string.Empty : value;
-				_FilterList = new List<string>();
-				foreach (string part in _Filter.Split(';'))
-					if (part.Trim().Length > 0)
-						_FilterList.Add(part.Trim());
+				_FilterList = ShellBrowser.FilterParts(_Filter);
 
 				_FilterRegex = _FilterIgnoreCase ? ShellBrowser.Filter2Regex(value) : ShellBrowser.Filter2Regex(value, RegexOptions.None);
 			}

@@ -259,11 +259,8 @@ namespace Cysaren.Shell
                 return null;
 
             var patterns = new List<string>();
-            foreach (string part in p_Filter.Split(';'))
+            foreach (string pattern in FilterParts(p_Filter))
             {
-                string pattern = part.Trim();
-                if (pattern.Length == 0)
-                    continue;
                 if (pattern == "*")
                     return null;
                 patterns.Add(Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", "."));
@@ -272,6 +269,16 @@ namespace Cysaren.Shell
                 return null;
 
             return new Regex("^(?:" + string.Join("|", patterns) + ")$", p_Options);
+        }
+
+        /// <summary>The patterns of a wildcard filter such as "*.txt;*.md": split by ';', trimmed, empty ones left out.</summary>
+        internal static List<string> FilterParts(string p_Filter)
+        {
+            var parts = new List<string>();
+            foreach (string part in p_Filter.Split(';'))
+                if (part.Trim().Length > 0)
+                    parts.Add(part.Trim());
+            return parts;
         }
     }
 }

@@ -257,23 +257,22 @@ namespace Cysaren.Shell
             if ((e.Event & (NotificationEvents.FolderCreate | NotificationEvents.FolderDelete | NotificationEvents.FolderRename)) == 0)
                 return;
             foreach (string path in new[] { e.Path1, e.Path2 })
-            {
-                string parent = string.IsNullOrEmpty(path) ? null : Path.GetDirectoryName(path);
-                foreach (ShellTreeNode node in AllNodes(Nodes))
-                    if (node.FullPath == parent && !node.loadChildren)
-                    {
-                        RefreshNodeSafe(node, false);
-                        break;
-                    }
-            }
+                if (!string.IsNullOrEmpty(path))
+                    RefreshLoadedNode(Path.GetDirectoryName(path), false);
             // the loaded children of a renamed folder are read again at its new path
             if (e.Event == NotificationEvents.FolderRename)
-                foreach (ShellTreeNode node in AllNodes(Nodes))
-                    if (node.FullPath == e.Path2 && !node.loadChildren)
-                    {
-                        RefreshNodeSafe(node, true);
-                        break;
-                    }
+                RefreshLoadedNode(e.Path2, true);
+        }
+
+        // refreshes the node of p_Path if its children are loaded
+        private void RefreshLoadedNode(string p_Path, bool p_Recursive)
+        {
+            foreach (ShellTreeNode node in AllNodes(Nodes))
+                if (node.FullPath == p_Path && !node.loadChildren)
+                {
+                    RefreshNodeSafe(node, p_Recursive);
+                    return;
+                }
         }
 
         private static IEnumerable<ShellTreeNode> AllNodes(TreeNodeCollection p_Nodes)

@@ -254,7 +254,7 @@ namespace Cysaren.Shell.AutoCompleteHelpers
             if (p_Registration.Path.Length == 0 || p_Registration.Path == p_Path)
                 return true;
             if (p_Registration.Subtree)
-                return p_Path.StartsWith(p_Registration.Path.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar, StringComparison.Ordinal);
+                return IsAtOrBelow(p_Path, p_Registration.Path.TrimEnd('/'));
             return System.IO.Path.GetDirectoryName(p_Path) == p_Registration.Path;
         }
 
