@@ -23,6 +23,9 @@ namespace Cysaren.Shell
       // searcher, which is performing the search
       private FileSearcher m_Searcher;
 
+      // the worker of the current search; the events of an earlier one are ignored
+      private System.ComponentModel.BackgroundWorker m_SearchWorker;
+
       // m_SearchColumn is used to store the active sort-column during search.
       // This helps to avoid multiple-sorting when items are added during the search process.
       private int m_SearchColumn;
@@ -368,12 +371,14 @@ namespace Cysaren.Shell
          // save the sort-column-index (will be sorted afterwards)
          m_SearchColumn = SortColumn;
 
-         // create a new searchworker
+         // cancel a search still running, then create a new searchworker
+         this.SearchCancel();
          var searchWorker = new System.ComponentModel.BackgroundWorker();
          searchWorker.WorkerReportsProgress = true;
          searchWorker.WorkerSupportsCancellation = true;
          searchWorker.ProgressChanged += this.OnSearchProgressReported;
          searchWorker.RunWorkerCompleted += this.OnSearchWorkerCompleted;
+         m_SearchWorker = searchWorker;
 
          byte searchMode = (byte)(pEstimate ? 2 : 0);
          this.m_Searcher = new FileSearcher(m_SearchOptions, pPaths, searchWorker, this, searchMode);
@@ -438,6 +443,7 @@ namespace Cysaren.Shell
       // Gets called when SearchWorker.ReportProgress has been called (new Items)
       internal void OnSearchProgressReported(System.Object sender, ProgressChangedEventArgs e)
       {
+         if (sender != m_SearchWorker) return;
          // furthermore the pending-items are inserted here
          var args = e.UserState as SearchProgressChangedEventArgs;
          if (args.MatchCount > 0)
@@ -454,6 +460,7 @@ namespace Cysaren.Shell
       // gets called when SearchWorker has finished, has been cancelled or has exited throwing an exception
       internal void OnSearchWorkerCompleted(System.Object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
       {
+         if (sender != m_SearchWorker) return;
          SearchCompletedEventArgs args = null;
 
          if (e.Error != null)

@@ -558,7 +558,7 @@ namespace Cysaren.Shell
 			OpenFileDialog fd = FileBrowserDialog;
 
 			//Set default path in the dialog...
-			fd.InitialDirectory	= textBox.Text;
+			fd.InitialDirectory	= File.Exists(textBox.Text) ? System.IO.Path.GetDirectoryName(textBox.Text) : textBox.Text;
 			fd.Title			= dialogTitle;
 
 			//As well as the default extension for the dialog and maybe some filters.

@@ -291,6 +291,8 @@ namespace Cysaren.Shell
                     break;
             }
             lastEvent = Event;
+            if (lastItem != null)
+                lastItem.Dispose();
             lastItem = new ItemIdList(item1);
             lastEventTime = Environment.TickCount;
 

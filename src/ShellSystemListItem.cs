@@ -65,7 +65,7 @@ namespace Cysaren.Shell
                     return;
                 }
                 cut = value;
-                if (this.ShellSystemList.GetListViewHandle() != IntPtr.Zero)
+                if (this.ShellSystemList != null && this.ShellSystemList.GetListViewHandle() != IntPtr.Zero)
                 {
                     NativeListView.NativeMethods.SetItemState(this.ShellSystemList.GetListViewHandle(), Index, ListItemStateFlag.CUT, cut ? ListItemStateFlag.CUT : ((ListItemStateFlag)0));
                 }
@@ -80,7 +80,7 @@ namespace Cysaren.Shell
             set
             {
                 overlayImage = value;
-                if (this.ShellSystemList.GetListViewHandle() != IntPtr.Zero)
+                if (this.ShellSystemList != null && this.ShellSystemList.GetListViewHandle() != IntPtr.Zero)
                 {
                     NativeListView.NativeMethods.SetItemState(this.ShellSystemList.GetListViewHandle(), Index, ListItemStateFlag.OVERLAYMASK, (ListItemStateFlag)AutoCompleteHelpers.AutoCompleteBinder.OverlayIndexToStateImageMask(overlayImage + 1));
                 }

@@ -288,6 +288,10 @@ namespace Cysaren.Shell
             set
             {
                 overlayImage = value;
+                if (TreeView == null)
+                {
+                    return;
+                }
                 TVITEMEX b;
                 b = default(TVITEMEX);
                 try
@@ -364,12 +368,12 @@ namespace Cysaren.Shell
                 if (TreeView.GetActiveNode() == null)
                 {
                     TreeView.SetActiveNode(TreeView.SelectedNode);
-                    AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.FIRSTVISIBLE, IntPtr.Zero);
+                    AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
                 }
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.FIRSTVISIBLE, Handle);
+                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, Handle);
                 return;
             }
-            AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.FIRSTVISIBLE, IntPtr.Zero);
+            AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
             if (TreeView.GetActiveNode() != null)
             {
                 TreeView.SelectedNode = TreeView.GetActiveNode();

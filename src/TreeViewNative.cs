@@ -26,7 +26,7 @@ namespace Cysaren.Shell
     /// <summary>The TVGN_* targets of TVM_SELECTITEM.</summary>
     internal enum TVGN
     {
-        FIRSTVISIBLE = 0x5
+        DROPHILITE = 0x8
     }
 
     /// <summary>The part of a tree view item (TVITEMEX) that the tree sets.</summary>

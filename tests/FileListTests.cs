@@ -82,7 +82,12 @@ namespace Cysaren.Shell.Tests
             Assert.Equal(100, m_Progress.Max(p => p.PercentageEstimated));
             Assert.Equal(2, m_Progress.Last().MatchCount);
 
+            // a new search cancels the one still running, whose events are then ignored
+            m_List.Search(m_Dir);
             Assert.Equal(new[] { "c.txt" }, Search(m_List.SearchOptions, Sub("sub"), Sub("missing")));
+            TestFolder.PumpUntil(() => false, 800);
+            Assert.False(m_Completed.Single().Cancelled);
+            Assert.Equal(new[] { "c.txt" }, Names());
             Assert.Throws<ArgumentException>(() => m_List.Search(Sub("missing")));
             Assert.Throws<ArgumentException>(() => m_List.Search(new[] { m_Dir, Sub("missing") }, false, true));
         }

@@ -83,6 +83,11 @@ namespace Cysaren.Shell.Tests
                 Assert.Equal(2, item.OverlayImage);
                 item.Cut = false;
                 Assert.False(item.Cut);
+
+                // an item of no list keeps its values too
+                var loose = new ShellSystemListItem(new ItemIdList(item.FullPath)) { Cut = true, OverlayImage = 1 };
+                Assert.True(loose.Cut);
+                Assert.Equal(1, loose.OverlayImage);
             }
         }
     }
