@@ -28,27 +28,27 @@ namespace Cysaren.Shell
         }
         public bool Rename(string p_NewName)
         {
-            using (ShellBrowser b = new ShellBrowser(GetAbsoluteItemId()))
+            using (ShellBrowser browser = new ShellBrowser(GetAbsoluteItemId()))
             {
-                bool c;
-                bool e = b.ShowErrorMessages;
+                bool renamed;
+                bool showErrorMessages = browser.ShowErrorMessages;
                 try
                 {
-                    b.ShowErrorMessages = true;
-                    Text = b.RenameItem(p_NewName, out c);
-                    if (!c)
+                    browser.ShowErrorMessages = true;
+                    Text = browser.RenameItem(p_NewName, out renamed);
+                    if (!renamed)
                     {
                         return false;
                     }
-                    SetAbsoluteItemId(b.AbsoluteItemIdList);
-                    int i = SystemImageListHelper.GetIndexFromItemIdList(GetAbsoluteItemId(), IsSelected, SystemImageListSize.SmallIcons);
-                    if (ImageIndex != i)
+                    SetAbsoluteItemId(browser.AbsoluteItemIdList);
+                    int imageIndex = SystemImageListHelper.GetIndexFromItemIdList(GetAbsoluteItemId(), IsSelected, SystemImageListSize.SmallIcons);
+                    if (ImageIndex != imageIndex)
                     {
                         if (IsSelected)
                         {
-                            SelectedImageIndex = i;
+                            SelectedImageIndex = imageIndex;
                         }
-                        ImageIndex = i;
+                        ImageIndex = imageIndex;
                     }
                     if (!TreeView.AutomaticRefresh)
                     {
@@ -59,7 +59,7 @@ namespace Cysaren.Shell
                 }
                 finally
                 {
-                    b.ShowErrorMessages = e;
+                    browser.ShowErrorMessages = showErrorMessages;
                 }
             }
         }
@@ -86,7 +86,7 @@ namespace Cysaren.Shell
             {
                 return;
             }
-            Cysaren.Shell.CheckState b = this.CheckState;
+            Cysaren.Shell.CheckState oldCheckState = this.CheckState;
             switch (this.CheckState)
             {
             case Cysaren.Shell.CheckState.UnChecked:
@@ -97,9 +97,9 @@ namespace Cysaren.Shell
                 this.CheckState = Cysaren.Shell.CheckState.UnChecked;
                 break;
             }
-            if (b != this.CheckState)
+            if (oldCheckState != this.CheckState)
             {
-                TreeView.OnCheckStateChanged(this, b);
+                TreeView.OnCheckStateChanged(this, oldCheckState);
             }
         }
         public void RefreshCheckState()
@@ -112,8 +112,7 @@ namespace Cysaren.Shell
         public void RefreshCheckState(RefreshDirection refreshDirection)
         {
             RefreshCheckState();
-            RefreshDirection e = refreshDirection;
-            switch (e)
+            switch (refreshDirection)
             {
             default:
                 return;
@@ -127,9 +126,9 @@ namespace Cysaren.Shell
             case RefreshDirection.DESCEND:
                 if (IsExpanded)
                 {
-                    foreach (ShellTreeNode b in Nodes)
+                    foreach (ShellTreeNode child in Nodes)
                     {
-                        b.RefreshCheckState(refreshDirection);
+                        child.RefreshCheckState(refreshDirection);
                     }
                 }
                 break;
@@ -140,9 +139,9 @@ namespace Cysaren.Shell
                 }
                 if (IsExpanded)
                 {
-                    foreach (ShellTreeNode c in Nodes)
+                    foreach (ShellTreeNode child in Nodes)
                     {
-                        c.RefreshCheckState(RefreshDirection.DESCEND);
+                        child.RefreshCheckState(RefreshDirection.DESCEND);
                     }
                 }
                 break;
@@ -154,9 +153,9 @@ namespace Cysaren.Shell
             {
                 return null;
             }
-            using (ShellBrowser b = new ShellBrowser(GetAbsoluteItemId()))
+            using (ShellBrowser browser = new ShellBrowser(GetAbsoluteItemId()))
             {
-                return b.GetDataObject();
+                return browser.GetDataObject();
             }
         }
         internal IOleDropTarget CreateDropTarget()
@@ -172,11 +171,11 @@ namespace Cysaren.Shell
         }
         public ShellTreeNode GetChildNode(string p_ChildNodeCaption)
         {
-            foreach (ShellTreeNode b in Nodes)
+            foreach (ShellTreeNode child in Nodes)
             {
-                if (string.Equals(b.Text, p_ChildNodeCaption, StringComparison.CurrentCultureIgnoreCase))
+                if (string.Equals(child.Text, p_ChildNodeCaption, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    return b;
+                    return child;
                 }
             }
             return null;
@@ -270,13 +269,12 @@ namespace Cysaren.Shell
                     return;
                 }
                 cut = value;
-                TVITEMEX b;
-                b = default(TVITEMEX);
-                b.hItem = Handle;
-                b.mask = TVIF.STATE;
-                b.stateMask = TVIS.CUT;
-                b.state = cut ? 4 : 0;
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref b);
+                TVITEMEX item = default(TVITEMEX);
+                item.hItem = Handle;
+                item.mask = TVIF.STATE;
+                item.stateMask = TVIS.CUT;
+                item.state = cut ? (int)TVIS.CUT : 0;
+                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
             }
         }
         public int OverlayImage
@@ -292,26 +290,25 @@ namespace Cysaren.Shell
                 {
                     return;
                 }
-                TVITEMEX b;
-                b = default(TVITEMEX);
+                TVITEMEX item = default(TVITEMEX);
                 try
                 {
-                    b.hItem = Handle;
+                    item.hItem = Handle;
                 }
-                catch (NullReferenceException c)
+                catch (NullReferenceException ex)
                 {
-                    ShellBrowser.ShowError(c.Message, TreeView.ShowErrorMessages, c);
+                    ShellBrowser.ShowError(ex.Message, TreeView.ShowErrorMessages, ex);
                     return;
                 }
-                b.mask = TVIF.STATE;
-                b.stateMask = TVIS.OVERLAYMASK;
-                b.state = AutoCompleteHelpers.AutoCompleteBinder.OverlayIndexToStateImageMask(overlayImage + 1);
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref b);
+                item.mask = TVIF.STATE;
+                item.stateMask = TVIS.OVERLAYMASK;
+                item.state = AutoCompleteHelpers.AutoCompleteBinder.OverlayIndexToStateImageMask(overlayImage + 1);
+                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
             }
         }
-        private void SetCheckStateImage(CheckState b)
+        private void SetCheckStateImage(CheckState checkState)
         {
-            StateImageIndex = (int)b;
+            StateImageIndex = (int)checkState;
         }
         public bool Checked
         {
@@ -343,8 +340,7 @@ namespace Cysaren.Shell
                 SetCheckStateImage(value);
                 if (TreeView != null && TreeView.ShellControlConnector != null)
                 {
-                    Cysaren.Shell.CheckState b = value;
-                    switch (b)
+                    switch (value)
                     {
                     case Cysaren.Shell.CheckState.None:
                     case Cysaren.Shell.CheckState.Grayed:
