@@ -724,8 +724,8 @@ namespace Cysaren.Shell
       {
          if (aItem == null) throw new ArgumentNullException(Messages.MESSAGE_ARGUMENT_NULL_SPECIFIED + "aItem");
 
-         var fileListitem = aItem.ListView as FileList;
-         if (fileListitem != null) aItem.FillSubitems();
+         var fileList = aItem.ListView as FileList;
+         if (fileList != null) aItem.FillSubitems();
 
          aItem.CompleteDetails(this);
       }

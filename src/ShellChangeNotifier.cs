@@ -160,12 +160,10 @@ namespace Cysaren.Shell
             if (WatchSubTree)
                 SHCNRF |= WatchFlags.RecursiveInterrupt;	// recursive notification events
 
-            int Notify = (int)AutoCompleteHelpers.AutoCompleteBinder.SHChangeNotifyRegister(notifyWindow.Handle,
+            return (int)AutoCompleteHelpers.AutoCompleteBinder.SHChangeNotifyRegister(notifyWindow.Handle,
                 SHCNRF,
                 Events,
                 (uint)CallbackMessage, 1, ref Pidl);
-
-            return Notify;
         }
 
         /// <summary>
@@ -251,11 +249,11 @@ namespace Cysaren.Shell
         /// <summary>Fires the ChangePIDL event.</summary>
         /// <param name="Event">The change event being reported</param>
         /// <param name="Pidl1">The first involved item, may be null</param>
-        /// <param name="Pild2">The second involved item, may be null</param>
-        protected void OnChangePIDL(NotificationEvents Event, ItemIdList Pidl1, ItemIdList Pild2)
+        /// <param name="Pidl2">The second involved item, may be null</param>
+        protected void OnChangePIDL(NotificationEvents Event, ItemIdList Pidl1, ItemIdList Pidl2)
         {
             if (pidlChange != null)
-                pidlChange(this, new ChangeNotificationPidlEventArgs(Event, Pidl1, Pild2));
+                pidlChange(this, new ChangeNotificationPidlEventArgs(Event, Pidl1, Pidl2));
         }
 
         // handle the shell notification message
@@ -265,8 +263,7 @@ namespace Cysaren.Shell
                 return;
 
             NotificationEvents Event = (NotificationEvents)m.LParam.ToInt32();
-            NotifyData SN = new NotifyData();
-            SN = (NotifyData)Marshal.PtrToStructure(m.WParam, SN.GetType());
+            NotifyData SN = (NotifyData)Marshal.PtrToStructure(m.WParam, typeof(NotifyData));
 
             // filter repeated events for the same item within a second
             if ((Event & (NotificationEvents.AssociationChange | NotificationEvents.ImageListChange)) == 0 && lastEvent == Event

@@ -45,13 +45,13 @@ namespace Cysaren.Shell
         {
             throw new Exception(StringDecoder.Decode("QQBuACAAaQB0AGUAbQAgAGMAYQBuAG4AbwB0ACAAYgBlACAAYQBkAGQAZQBkACAAdABvACAAYQAgAFMAaABlAGwAbABTAHkAcwB0AGUAbQBMAGkAcwB0AFYAaQBlAHcASQB0AGUAbQBDAG8AbABsAGUAYwB0AGkAbwBuAA=="));
         }
-        internal void AppendItem(ShellSystemListItem b)
+        internal void AppendItem(ShellSystemListItem item)
         {
-            if (b == null)
+            if (item == null)
             {
                 throw new ArgumentNullException(StringDecoder.Decode("aQB0AGUAbQA="));
             }
-            items.Add(b);
+            items.Add(item);
         }
         public void Clear()
         {
