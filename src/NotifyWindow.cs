@@ -30,7 +30,7 @@ namespace Cysaren.Shell
             // the window is no control's: release it before it is destroyed
             IntPtr window = Handle;
             ReleaseHandle();
-            AutoCompleteHelpers.AutoCompleteBinder.DestroyWindow(window);
+            Interop.NativeMethods.DestroyWindow(window);
         }
     }
 }

@@ -510,7 +510,7 @@ namespace Cysaren.Shell
 				// The flags are split into two booleans for the binder. Disabled (0) passes
 				// false/false, FileSystem|Url (3) passes true/true. Any bits other than 1 and 2
 				// are ignored.
-				AutoCompleteHelpers.AutoCompleteBinder.SetShellAutoComplete( textBox, (shellAutoCompletionMode & ShellAutoComplete.FileSystem)!=0, (shellAutoCompletionMode & ShellAutoComplete.Url)!=0 );
+				Interop.NativeMethods.SetShellAutoComplete( textBox, (shellAutoCompletionMode & ShellAutoComplete.FileSystem)!=0, (shellAutoCompletionMode & ShellAutoComplete.Url)!=0 );
 			}
 		}
 

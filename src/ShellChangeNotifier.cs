@@ -160,7 +160,7 @@ namespace Cysaren.Shell
             if (WatchSubTree)
                 SHCNRF |= WatchFlags.RecursiveInterrupt;	// recursive notification events
 
-            return (int)AutoCompleteHelpers.AutoCompleteBinder.SHChangeNotifyRegister(notifyWindow.Handle,
+            return (int)Interop.NativeMethods.SHChangeNotifyRegister(notifyWindow.Handle,
                 SHCNRF,
                 Events,
                 (uint)CallbackMessage, 1, ref Pidl);
@@ -175,7 +175,7 @@ namespace Cysaren.Shell
             if (NotifyHandle == 0)
                 return;
 
-            AutoCompleteHelpers.AutoCompleteBinder.SHChangeNotifyDeregister((uint)NotifyHandle);
+            Interop.NativeMethods.SHChangeNotifyDeregister((uint)NotifyHandle);
         }
 
         /// <summary>Start listening to notifications</summary>
@@ -267,7 +267,7 @@ namespace Cysaren.Shell
 
             // filter repeated events for the same item within a second
             if ((Event & (NotificationEvents.AssociationChange | NotificationEvents.ImageListChange)) == 0 && lastEvent == Event
-                && AutoCompleteHelpers.AutoCompleteBinder.GetDesktopFolder().CompareIDs(0, SN.FirstPidl, lastItem.GetAbsolutePidl()) == 0
+                && Interop.NativeMethods.GetDesktopFolder().CompareIDs(0, SN.FirstPidl, lastItem.GetAbsolutePidl()) == 0
                 && Environment.TickCount - lastEventTime < 1000)
                 return;
 
@@ -317,7 +317,7 @@ namespace Cysaren.Shell
             if (string.IsNullOrEmpty(p_Path))
                 throw new ArgumentNullException("p_Path");
 
-            AutoCompleteHelpers.AutoCompleteBinder.SHChangeNotify((NativeEventType)p_Event, NotifyPathFlags.PathW, p_Path, IntPtr.Zero);
+            Interop.NativeMethods.SHChangeNotify((NativeEventType)p_Event, NotifyPathFlags.PathW, p_Path, IntPtr.Zero);
         }
 
         #region IDE Properties

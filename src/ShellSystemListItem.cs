@@ -82,7 +82,7 @@ namespace Cysaren.Shell
                 overlayImage = value;
                 if (this.ShellSystemList != null && this.ShellSystemList.GetListViewHandle() != IntPtr.Zero)
                 {
-                    NativeListView.NativeMethods.SetItemState(this.ShellSystemList.GetListViewHandle(), Index, ListItemStateFlag.OVERLAYMASK, (ListItemStateFlag)AutoCompleteHelpers.AutoCompleteBinder.OverlayIndexToStateImageMask(overlayImage + 1));
+                    NativeListView.NativeMethods.SetItemState(this.ShellSystemList.GetListViewHandle(), Index, ListItemStateFlag.OVERLAYMASK, (ListItemStateFlag)Interop.NativeMethods.OverlayIndexToStateImageMask(overlayImage + 1));
                 }
             }
         }

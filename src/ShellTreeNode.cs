@@ -69,7 +69,7 @@ namespace Cysaren.Shell
             {
                 return false;
             }
-            AutoCompleteHelpers.AutoCompleteBinder.CreateFolder(System.IO.Path.Combine(FullPath, p_FolderName), TreeView.ShowErrorMessages);
+            Interop.NativeMethods.CreateFolder(System.IO.Path.Combine(FullPath, p_FolderName), TreeView.ShowErrorMessages);
             if (Nodes.Count == 0)
             {
                 Nodes.Add(new PlaceholderTreeNode());
@@ -274,7 +274,7 @@ namespace Cysaren.Shell
                 item.mask = TVIF.STATE;
                 item.stateMask = TVIS.CUT;
                 item.state = cut ? (int)TVIS.CUT : 0;
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
+                Interop.NativeMethods.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
             }
         }
         public int OverlayImage
@@ -302,8 +302,8 @@ namespace Cysaren.Shell
                 }
                 item.mask = TVIF.STATE;
                 item.stateMask = TVIS.OVERLAYMASK;
-                item.state = AutoCompleteHelpers.AutoCompleteBinder.OverlayIndexToStateImageMask(overlayImage + 1);
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
+                item.state = Interop.NativeMethods.OverlayIndexToStateImageMask(overlayImage + 1);
+                Interop.NativeMethods.SendMessage(TreeView.Handle, TVM.SETITEM, Index, ref item);
             }
         }
         private void SetCheckStateImage(CheckState checkState)
@@ -364,12 +364,12 @@ namespace Cysaren.Shell
                 if (TreeView.GetActiveNode() == null)
                 {
                     TreeView.SetActiveNode(TreeView.SelectedNode);
-                    AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
+                    Interop.NativeMethods.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
                 }
-                AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, Handle);
+                Interop.NativeMethods.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, Handle);
                 return;
             }
-            AutoCompleteHelpers.AutoCompleteBinder.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
+            Interop.NativeMethods.SendMessage(TreeView.Handle, TVM.SELECTITEM, TVGN.DROPHILITE, IntPtr.Zero);
             if (TreeView.GetActiveNode() != null)
             {
                 TreeView.SelectedNode = TreeView.GetActiveNode();

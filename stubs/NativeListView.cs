@@ -16,9 +16,9 @@ namespace Cysaren.Shell.NativeListView
     }
 }
 
-namespace Cysaren.Shell.AutoCompleteHelpers
+namespace Cysaren.Shell.Interop
 {
-    internal static partial class AutoCompleteBinder
+    internal static partial class NativeMethods
     {
         /// <summary>Turns an overlay image index into the state bits that hold it (INDEXTOOVERLAYMASK).</summary>
         public static int OverlayIndexToStateImageMask(int p_Index)

@@ -14,9 +14,9 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace Cysaren.Shell.AutoCompleteHelpers
+namespace Cysaren.Shell.Interop
 {
-    internal static partial class AutoCompleteBinder
+    internal static partial class NativeMethods
     {
         private class Registration
         {

@@ -4,9 +4,9 @@
 using System;
 using System.IO;
 
-namespace Cysaren.Shell.AutoCompleteHelpers
+namespace Cysaren.Shell.Interop
 {
-    internal static partial class AutoCompleteBinder
+    internal static partial class NativeMethods
     {
         /// <summary>Sends a TVM_SETITEM-like message; changes nothing.</summary>
         public static IntPtr SendMessage(IntPtr p_Window, TVM p_Message, int p_WParam, ref TVITEMEX p_Item)

@@ -3,12 +3,12 @@
 // Mono's TextBox completes only from a custom source, so under Mono nothing is completed.
 using System.Windows.Forms;
 
-namespace Cysaren.Shell.AutoCompleteHelpers
+namespace Cysaren.Shell.Interop
 {
     /// <summary>
     /// Stand-ins for the Windows shell calls that the controls make.
     /// </summary>
-    internal static partial class AutoCompleteBinder
+    internal static partial class NativeMethods
     {
         /// <summary>Sets p_TextBox's own autocompletion to file-system paths, URLs, both or nothing.</summary>
         public static void SetShellAutoComplete(TextBox p_TextBox, bool p_FileSystem, bool p_Url)
